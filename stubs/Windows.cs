@@ -9,7 +9,7 @@ using Windows.Storage.Streams;
 
 namespace Windows.Foundation
 {
-	public enum AsyncStatus { Started, Completed, Canceled, Error }
+	public enum AsyncStatus { Started, Completed, Error }
 
 	public interface IAsyncInfo
 	{
